@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using ArchetypeEditor.ADLSupport;
-using ArchetypeEditor.ADLSupport.Common;
 using MinoTia.Archetypes.Model;
 using EiffelSoftware.Library.Base.structures.list;
 

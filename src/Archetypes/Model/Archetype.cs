@@ -599,7 +599,7 @@ namespace MinoTia.Archetypes.Model
                                 code = match.FirstCodedTerm.Codes[0];
 
                             }
-                            return GetKey(codeSystem, code);
+                            return code == null ? null : GetKey(codeSystem, code);
                         }
                     }
                 }

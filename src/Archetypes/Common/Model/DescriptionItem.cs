@@ -5,7 +5,6 @@ namespace Archetypes.Common.Model
 	using System.Collections.Generic;
 	using EiffelSoftware.Library.Base.kernel;
 	using EiffelSoftware.Library.Base.structures.access;
-	using EiffelSoftware.Library.Base.structures.cursor;
 
 
 	#region Description Item
