@@ -36,12 +36,15 @@ namespace MinoTia.Example
             }
             foreach (MatchObject section in sections.Matches)
             {
+                if (((Section)section.MObject).Code == null)
+                {
+                    continue;
+                }
                 string code = ((Section)section.MObject).Code.Code;
-                Terminology terminology = Terminologies.GetTerminologyByID(((Section)section.MObject).Code.CodeSystem);
                 Console.WriteLine("Section " + sections.Path + " code " + code);
-                Match subSections = archetype.GetSubSections(terminology, code);
+                Match subSections = archetype.GetSubSections(Terminologies.LOINC, code);
                 Console.WriteLine("  Sub-sections: " + (subSections == null ? "none" : subSections.Path));
-                Match entries = archetype.GetEntries(terminology, code);
+                Match entries = archetype.GetEntries(Terminologies.LOINC, code);
                 if (entries == null)
                 {
                     continue;

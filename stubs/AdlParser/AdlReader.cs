@@ -225,19 +225,7 @@ namespace openehr.adl_parser.syntax
             C_COMPLEX_OBJECT result = new C_COMPLEX_OBJECT(type, TryKeyword("occurrences") ? ReadIntervalConstraint() : One());
             if (TryKeyword("matches"))
             {
-                Expect("{");
-                if (Peek() == '*')
-                {
-                    _pos++;
-                }
-                else
-                {
-                    while (Peek() != '}')
-                    {
-                        result.attributes().extend(ReadAttribute());
-                    }
-                }
-                Expect("}");
+                ReadBlock(result.attributes(), ReadAttribute);
             }
             return result;
         }
@@ -269,8 +257,17 @@ namespace openehr.adl_parser.syntax
                 cardinality = new CARDINALITY(interval, !flags.Contains("unordered"), flags.Contains("unique"));
             }
             Keyword("matches");
-            Expect("{");
             C_ATTRIBUTE result = new C_ATTRIBUTE(name, existence, cardinality);
+            ReadBlock(result.children(), ReadChild);
+            return result;
+        }
+
+        /// <summary>
+        /// { items } or { * }, which allows anything.
+        /// </summary>
+        private void ReadBlock(ARRAYED_LIST_REFERENCE items, Func<object> readItem)
+        {
+            Expect("{");
             if (Peek() == '*')
             {
                 _pos++;
@@ -279,11 +276,10 @@ namespace openehr.adl_parser.syntax
             {
                 while (Peek() != '}')
                 {
-                    result.children().extend(ReadChild());
+                    items.extend(readItem());
                 }
             }
             Expect("}");
-            return result;
         }
 
         private C_OBJECT ReadChild()
@@ -365,7 +361,7 @@ namespace openehr.adl_parser.syntax
             {
                 C_BOOLEAN boolean = new C_BOOLEAN();
                 boolean.TrueValid = words.Remove("True");
-                boolean.FalseValid = words.Remove("False");
+                words.Remove("False");
                 if (words.Count > 0)
                 {
                     throw Error("True or False");

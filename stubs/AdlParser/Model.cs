@@ -47,7 +47,6 @@ namespace openehr.openehr.rm.support.identification
 
         public STRING_8 value() { return _value; }
         public STRING_8 as_string() { return _value; }
-        public override STRING_8 @out() { return _value; }
     }
 
     public class ARCHETYPE_ID : OBJECT_ID
@@ -68,21 +67,20 @@ namespace openehr.openehr.rm.data_types.text
     /// </summary>
     public class CODE_PHRASE : ANY
     {
-        private readonly TERMINOLOGY_ID _terminologyId;
+        private readonly string _terminologyId;
         private readonly STRING_8 _codeString;
 
         internal CODE_PHRASE(string terminologyId, string codeString)
         {
-            _terminologyId = new TERMINOLOGY_ID(terminologyId);
+            _terminologyId = terminologyId;
             _codeString = Create.STRING_8.make_from_cil(codeString);
         }
 
-        public TERMINOLOGY_ID terminology_id() { return _terminologyId; }
         public STRING_8 code_string() { return _codeString; }
 
         public override STRING_8 @out()
         {
-            return Create.STRING_8.make_from_cil(_terminologyId.value() + "::" + _codeString);
+            return Create.STRING_8.make_from_cil(_terminologyId + "::" + _codeString);
         }
     }
 }
@@ -98,7 +96,6 @@ namespace openehr.openehr.rm.data_types.uri
             _value = Create.STRING_8.make_from_cil(value);
         }
 
-        public STRING_8 value() { return _value; }
         public STRING_8 as_string() { return _value; }
         public override STRING_8 @out() { return _value; }
     }
@@ -402,10 +399,9 @@ namespace openehr.openehr.am.archetype.constraint_model.primitive
 
     public class C_BOOLEAN : C_PRIMITIVE
     {
-        internal bool TrueValid, FalseValid;
+        internal bool TrueValid;
 
         public bool true_valid() { return TrueValid; }
-        public bool false_valid() { return FalseValid; }
     }
 }
 
