@@ -323,7 +323,7 @@ namespace openehr.adl_parser.syntax
             if (Peek() == '"')
             {
                 C_STRING result = new C_STRING();
-                result.Strings = AsList(ReadList(ReadString));
+                result.Strings = AdlValues.AsList(ReadList(ReadString));
                 return result;
             }
             if (Peek() == '|')
@@ -470,17 +470,6 @@ namespace openehr.adl_parser.syntax
                 throw Error("an ISO 8601 date");
             }
             return Create.STRING_8.make_from_cil(text);
-        }
-
-        private static ARRAYED_LIST_REFERENCE AsList(object value)
-        {
-            ARRAYED_LIST_REFERENCE list = value as ARRAYED_LIST_REFERENCE;
-            if (list == null)
-            {
-                list = new ARRAYED_LIST_REFERENCE();
-                list.extend(value);
-            }
-            return list;
         }
 
         #endregion
