@@ -56,10 +56,6 @@ namespace openehr.adl_parser.syntax
             {
                 switch (Identifier("a section"))
                 {
-                    case "specialise":
-                    case "specialize":
-                        Identifier("a parent archetype id");
-                        break;
                     case "concept":
                         Expect("[");
                         ReadUntil(']');
