@@ -77,6 +77,10 @@ namespace MinoTia.Archetypes.Tests
             Assert.False(components.IsOrdered);
             Assert.True(components.IsUnordered);
             Assert.Equal(3, Adl.Sample.CardinalityList.Count);
+
+            Archetype set = Adl.Parse("Section[at0000] matches { entry cardinality matches {0..*; unordered; unique} matches { Entry[at0001] matches {*} } }");
+            Cardinality unorderedUnique = Assert.Single(set.CardinalityList.Values);
+            Assert.True(unorderedUnique.IsUnordered);
         }
 
         [Fact]

@@ -28,6 +28,15 @@ namespace MinoTia.Archetypes.Tests
             public x_ActMoodDocumentObservation Mood;
         }
 
+        public class Unnamed
+        {
+            [XmlElement]
+            public string First { get; set; }
+
+            [XmlAttribute]
+            public string Second { get; set; }
+        }
+
         [Fact]
         public void Status_SortsParserLinesAndSumsBothStages()
         {
@@ -66,6 +75,19 @@ namespace MinoTia.Archetypes.Tests
             Named named = new Named();
             mood.SetValue(named, "RQO");
             Assert.Equal(x_ActMoodDocumentObservation.RQO, named.Mood);
+
+            Assert.Equal("First", XmlMemberManager.GetXmlMemberInfo(typeof(Unnamed), "first").MemberInfo.Name);
+            Assert.Equal("Second", XmlMemberManager.GetXmlMemberInfo(typeof(Unnamed), "Second").MemberInfo.Name);
+        }
+
+        [Fact]
+        public void XmlMembers_LookedUpFromSeveralThreadsAtOnce()
+        {
+            for (int round = 0; round < 500; round++)
+            {
+                XmlMemberManager.ClearDictionary();
+                System.Threading.Tasks.Parallel.For(0, 4, i => Assert.NotNull(XmlMemberManager.GetXmlMemberInfo(typeof(Section), "title")));
+            }
         }
 
         [Fact]

@@ -10,19 +10,26 @@ namespace MinoTia.Utilities
     {
         /// <summary>
         /// Writes the text to a temporary file because the Archetype model is built from a file
-        /// name. Returns null for null or empty input.
+        /// name; the file is deleted again once it is read. Returns null for null or empty input.
         /// </summary>
         public static Archetype ParseArchetype(string archetypeData)
         {
             if (!string.IsNullOrEmpty(archetypeData)) {
                 string fileName = System.IO.Path.GetTempFileName();
 
-                System.IO.FileStream fileStream = File.OpenWrite(fileName);
-                System.IO.StreamWriter writer = new StreamWriter(fileStream);
-                writer.Write(archetypeData);
-                writer.Close();
+                try
+                {
+                    using (System.IO.StreamWriter writer = new StreamWriter(File.OpenWrite(fileName)))
+                    {
+                        writer.Write(archetypeData);
+                    }
 
-                return new MinoTia.Archetypes.Model.Archetype(fileName);
+                    return new MinoTia.Archetypes.Model.Archetype(fileName);
+                }
+                finally
+                {
+                    File.Delete(fileName);
+                }
             }
 
             return null;

@@ -250,15 +250,12 @@ namespace MinoTia.Archetypes.Model
             string element = null;
             if (_updateEnabled)
             {
-                // When the object carries a code, the top path segment loses any "[...]" suffix
-                // and takes the key instead, e.g. "section[at1]" -> "section[2.16::X]".
+                // The top path segment loses any "[...]" suffix that an earlier sibling left, and
+                // takes the key when the object carries a code, e.g. "section" -> "section[2.16::X]".
                 element = GetAType(complexObject, obj);
-                if (element != null)
-                {
-                    string name = _path.Pop();
-                    string[] names = name.Split('[');
-                    _path.Push(names[0] + element);
-                }
+                string name = _path.Pop();
+                string[] names = name.Split('[');
+                _path.Push(names[0] + element);
             }
 
             for (int i = 1; i <= complexObject.attributes().count(); i++)

@@ -131,9 +131,7 @@ namespace MinoTia.Archetypes.Model
             Upper = cardinality.interval().upper();
             IsUpperDefined = cardinality.interval().upper_included();
             IsOrdered = cardinality.is_ordered();
-            // The "unordered" flag is taken from is_bag, so IsUnordered mirrors the bag setting of
-            // the source cardinality.
-            IsUnordered = cardinality.is_bag();
+            IsUnordered = !cardinality.is_ordered();
             IsUnique = cardinality.is_unique();
         }
     }

@@ -9,14 +9,17 @@ namespace MinoTia.ClinicalNotes.Utilities
 	public class XmlMemberManager
 	{
 		/// <summary>
-		/// Static cache shared across threads with no locking.
+		/// Static cache shared across threads; every use locks it.
 		/// </summary>
 		static Dictionary<Type, Dictionary<string, XmlMemberInfo>> _xmlTypeMembers =
 			new Dictionary<Type, Dictionary<string, XmlMemberInfo>>();
 
 		public static void ClearDictionary()
 		{
-			_xmlTypeMembers.Clear();
+			lock (_xmlTypeMembers)
+			{
+				_xmlTypeMembers.Clear();
+			}
 		}
 
 		/// <summary>
@@ -27,26 +30,28 @@ namespace MinoTia.ClinicalNotes.Utilities
 		/// <returns></returns>
 		public static XmlMemberInfo GetXmlMemberInfo(Type type, string memberName)
 		{
-			// Get the Dictionary of MemberName/XmlMemberInfo Pairs
-			if (!_xmlTypeMembers.ContainsKey(type))
+			lock (_xmlTypeMembers)
 			{
-				ParseType(type);
-			}
-			Dictionary<string, XmlMemberInfo> d = _xmlTypeMembers[type];
-
-
-			// A member found neither by attribute nor by reflection is not cached, so every later
-			// miss searches again.
-			if (!d.ContainsKey(memberName))
-			{ // we have not cached this member's info, let us try to get it
-				ParseForTypeMemberInfo(type, memberName);
-				if (!d.ContainsKey(memberName))
-				{ // we were unable to get the info
-					return null;
+				// Get the Dictionary of MemberName/XmlMemberInfo Pairs
+				if (!_xmlTypeMembers.ContainsKey(type))
+				{
+					ParseType(type);
 				}
-			}
-			return d[memberName];
+				Dictionary<string, XmlMemberInfo> d = _xmlTypeMembers[type];
 
+
+				// A member found neither by attribute nor by reflection is not cached, so every later
+				// miss searches again.
+				if (!d.ContainsKey(memberName))
+				{ // we have not cached this member's info, let us try to get it
+					ParseForTypeMemberInfo(type, memberName);
+					if (!d.ContainsKey(memberName))
+					{ // we were unable to get the info
+						return null;
+					}
+				}
+				return d[memberName];
+			}
 		}
 
 		public XmlMemberManager()
@@ -84,6 +89,10 @@ namespace MinoTia.ClinicalNotes.Utilities
 					{ // an XmlAttribute attribute
 						name = (attribute as XmlAttributeAttribute).AttributeName;
 					}
+				}
+				if (name == string.Empty)
+				{ // an XmlElement or XmlAttribute without a name is named after the member
+					name = mi.Name;
 				}
 				if (name != null)
 				{ // we actually have a name (sort of useless here)
